@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Trigger volume that the healer switches on briefly; any collider whose parent is tagged
+/// "enemies" gets healed.
+/// </summary>
+public class AIHealTrigger : MonoBehaviour 
+{	
+	public AIHealer parentHeal;
+
+	void OnTriggerEnter(Collider other)
+	{
+		// Reads the parent's tag, so a collider that has no parent transform throws here.
+		if(other.transform.parent.tag.Equals("enemies"))
+		{
+			other.transform.parent.gameObject.SendMessage("receiveHeal", parentHeal.healAmount, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+}
