@@ -71,6 +71,7 @@ public class PlayerGravityBodyJS : FauxGravityBody
 			this.canAttack = false	;
 		}
 		if (attack) {
+			StartCoroutine(this.playAttackAnim())	;
 		}
 	}
 	

@@ -19,7 +19,8 @@ public class DropTreasureManager : MonoBehaviour {
 		WeaponOrb,
 		DefenseOrb, 
 		HealthOrb,
-		Weapon
+		Weapon,
+		POTION
 	}
 	
 	

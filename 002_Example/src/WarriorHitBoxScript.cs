@@ -8,7 +8,7 @@ public class WarriorHitBoxScript : MonoBehaviour {
 	/// </summary>
 	void OnTriggerStay(Collider trigger){
 		if (!parentScript.isAttacking && trigger.gameObject.tag == "enemyHitBox") {
-			parentScript.playAttackAnim();
+			StartCoroutine(parentScript.playAttackAnim());
 		}
 		if (trigger.gameObject.tag == "enemyHitBox") {
 			// Checked by root object, so several enemy colliders under one root count as a single

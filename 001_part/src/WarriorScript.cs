@@ -1,8 +1,9 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 [System.Serializable]
-public class WarriorMale : FauxGravityBody
+public class WarriorScript : FauxGravityBody
 {
 	
 	public float m_MaxSpeed  = 4.5f;
@@ -18,6 +19,26 @@ public class WarriorMale : FauxGravityBody
 	public bool bolLoopAttackAnim ;
 	private string currDir  = "right";
 	private float  __gWaitSystem ;
+	public float hitpoints  = 100f;
+	public float maxHitpoints  = 100f;
+	public int hitRating  = 10;
+	public int damage  = 10;
+	public int crit  = 5;
+	public int dodge  = 2;
+	public int experience ;
+	public int targetAreaID ;
+	public bool isInPortal ;
+	public List<GameObject> targets  = new List<GameObject>();
+	private URandom.ShuffleBagCollection<float> thebag ;
+	private UnityRandom urand  = new UnityRandom();
+	
+	public virtual bool isAttacking
+	{
+		get
+		{
+			return MoveObject.use.charIsAttack;
+		}
+	}
 	
 	public virtual float HorizontalForce
 	{
@@ -38,6 +59,13 @@ public class WarriorMale : FauxGravityBody
 	public virtual void  Start (){
 		MoveObject.use.mainChar.GetComponent<Animation>()["mluco_attack"].layer = 10	;
 		MoveObject.use.mainChar.GetComponent<Animation>().Blend("mluco_idle", 1f, 0.2f)	;
+		Messenger.AddListener<EnemyDamageVO>(SevenConstants.eventPlayerTakeDmg, this.ApplyDamage)	;
+		Messenger.AddListener<int>(SevenConstants.eventPlayerGetExp, this.AddExperience)	;
+	}
+	
+	public virtual void  OnDestroy (){
+		Messenger.RemoveListener<EnemyDamageVO>(SevenConstants.eventPlayerTakeDmg, this.ApplyDamage)	;
+		Messenger.RemoveListener<int>(SevenConstants.eventPlayerGetExp, this.AddExperience)	;
 	}
 	
 	public virtual void  Update (){
@@ -69,6 +97,7 @@ public class WarriorMale : FauxGravityBody
 			this.canAttack = false	;
 		}
 		if (attack) {
+			StartCoroutine(this.playAttackAnim())	;
 		}
 	}
 	
@@ -93,6 +122,7 @@ public class WarriorMale : FauxGravityBody
 					Nforce = this.moveTouchPad.position.x + -0.5f	;
 					if (!( this.currDir.Equals("left"))) {
 						this.currDir = "left"	;
+						PlayerManager.use.playerFaceDirection = 1	;
 						StartCoroutine(MoveObject.use.Rotation(charT_Trans, new Vector3(0f, 180f, 0f), 0.05f))	;
 					}
 				}
@@ -100,6 +130,7 @@ public class WarriorMale : FauxGravityBody
 					Nforce = this.moveTouchPad.position.x + 0.5f	;
 					if (!( this.currDir.Equals("right"))) {
 						this.currDir = "right"	;
+						PlayerManager.use.playerFaceDirection = 0	;
 						StartCoroutine(MoveObject.use.Rotation(charT_Trans, new Vector3(0f, 180f, 0f), 0.05f))	;
 					}
 				}
@@ -142,6 +173,7 @@ public class WarriorMale : FauxGravityBody
 		MoveObject.use.charIsAttack = true	;
 		MoveObject.use.mainChar.GetComponent<Animation>().Blend("mluco_attack", 1f, 0.2f)	;
 		yield return StartCoroutine(this.attackSeqWaitForSeconds(MoveObject.use.mainChar.GetComponent<Animation>()["mluco_attack"].length))	;
+		this.applyDamageToTargets()	;
 		this.checkIfAttackShouldLoop()	;
 	}
 	
@@ -160,6 +192,62 @@ public class WarriorMale : FauxGravityBody
 	public virtual void  cancelAttackAnimation (){
 		this.__gWaitSystem = 0f	;
 		this.bolLoopAttackAnim = false	;
+	}
+	
+	public virtual void  applyDamageToTargets (){
+		for (int i = 0; i < this.targets.Count; i++) {
+			ArrayList damageData = new ArrayList { new int[]{this.hitRating, this.damage, this.crit}, "atktypenormal", false, this.gameObject }	;
+			Messenger.Broadcast<PlayerDamageVO>(SevenConstants.eventEnemyTakeDmg, new PlayerDamageVO(this.targets[i], damageData))	;
+		}
+	}
+	
+	public virtual bool  isInTargetsArray ( GameObject go , List<GameObject> list  ){
+		return list.Contains(go);
+	}
+	
+	public virtual void  removeInArray ( GameObject go  ){
+		this.targets.Remove(go)	;
+	}
+	
+	/// <summary>
+	/// Enemy hits for this warrior's root: the dodge roll weighs the attacker's hit rating against
+	/// dodge as MonsterHealthManager does (at least 1 miss in 100), then the damage is lost.
+	/// </summary>
+	public virtual void  ApplyDamage ( EnemyDamageVO damageVO  ){
+		if (damageVO.target == this.transform.root.gameObject) {
+			int chanceToDodge = (int)((float)damageVO.damageData[0] / (float)this.dodge * 100f)	;
+			chanceToDodge = chanceToDodge > 100 ? 99 : chanceToDodge	;
+			Dictionary<float, int> weights = new Dictionary<float, int>()	;
+			weights[1f] = 100 - chanceToDodge <= 0 ? 1 : 100 - chanceToDodge	;
+			weights[2f] = 100 - chanceToDodge <= 0 ? 99 : chanceToDodge	;
+			this.thebag = this.urand.ShuffleBag(weights)	;
+			if (this.thebag.Next() == 2f) {
+				this.hitpoints -= damageVO.damageData[1]	;
+			}
+		}
+	}
+	
+	public virtual void  AddExperience ( int exp  ){
+		this.experience += exp	;
+	}
+	
+	public virtual void  ApplyConsumableOrbHeal ( int amount  ){
+		this.hitpoints += amount	;
+		if (this.hitpoints > this.maxHitpoints) {
+			this.hitpoints = this.maxHitpoints	;
+		}
+	}
+	
+	/// <summary>
+	/// Level 1 gives the field defaults; each level adds to every stat and refills hit points.
+	/// </summary>
+	public virtual void  DebugPlayerStats ( int level  ){
+		this.hitRating = 8 + 2 * level	;
+		this.damage = 8 + 2 * level	;
+		this.crit = 4 + level	;
+		this.dodge = 1 + level	;
+		this.maxHitpoints = 90 + 10 * level	;
+		this.hitpoints = this.maxHitpoints	;
 	}
 	
 	public virtual IEnumerator  attackSeqWaitForSeconds ( float seconds  ){

@@ -1,0 +1,4 @@
+public static class SevenDebug
+{
+	public static bool DEBUG = false;
+}

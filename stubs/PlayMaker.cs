@@ -1,0 +1,15 @@
+// PlayMaker (visual-scripting host): plain stand-in; an FSM only remembers the events sent to it.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PlayMakerFSM : MonoBehaviour
+{
+	public string FsmName;
+	public Fsm Fsm = new Fsm();
+}
+
+public class Fsm
+{
+	public List<string> events = new List<string>();
+	public void Event(string name) { events.Add(name); }
+}

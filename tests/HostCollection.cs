@@ -1,0 +1,2 @@
+// The stand-in host keeps one scene in static state, so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
