@@ -5,7 +5,8 @@ using UnityEngine;
 public class PlayMakerFSM : MonoBehaviour
 {
 	public string FsmName;
-	public Fsm Fsm = new Fsm();
+	Fsm fsm = new Fsm();
+	public Fsm Fsm { get { return fsm; } }
 }
 
 public class Fsm
