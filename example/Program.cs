@@ -169,6 +169,7 @@ static class Program
 		Console.WriteLine("== log ==");
 		foreach (string line in Host.Log)
 			Console.WriteLine(line);
+		if (Host.Log.Count == 0) Console.WriteLine("(the game logged nothing)");
 		Console.WriteLine("== result after " + frame + " frames (" + Time.time + " s) ==");
 		Console.WriteLine("enemy: " + ai.hitpoints + " hp, " + (enemy == null ? "dead and destroyed" : "alive"));
 		Console.WriteLine("enemy animation FSM events: " + string.Join(", ", fsm["Animation Control"].Fsm.events));

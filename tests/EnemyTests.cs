@@ -260,14 +260,14 @@ public class EnemyTests
 		Hit(b, 60);
 		Assert.Equal(43, b.hitpoints);
 		Host.Run(0.7f);
-		Assert.Equal(20, Mathf.Abs(b.transform.position.x));
+		Assert.Equal(20, Math.Abs(b.transform.position.x));
 		Assert.Equal(2, fx.transform.childCount);
 		Until(() => Object.FindObjectOfType<ParticleBaseController>() != null, 2);
 		var p = Object.FindObjectOfType<ParticleBaseController>();
 		Assert.Equal(6, p.damage);
 		Assert.True(p.autoDestroy);
 		Until(() => !b.isSkilling, 1);
-		Assert.Equal(20, Mathf.Abs(b.transform.position.x));
+		Assert.Equal(20, Math.Abs(b.transform.position.x));
 		Hit(b, 60);
 		Assert.True(b.isDead);
 		Host.Run(1.1f);
@@ -434,7 +434,7 @@ public class EnemyTests
 		var item = Drop(1);
 		Host.Frame();
 		var v = item.GetComponent<Rigidbody>().velocity;
-		Assert.True(Mathf.Abs(v.x) > 3 && v.y > 4);
+		Assert.True(Math.Abs(v.x) > 3 && v.y > 4);
 		Host.Run(29.9f);
 		Assert.True(item != null);
 		Host.Run(0.2f);

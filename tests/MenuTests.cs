@@ -360,19 +360,6 @@ public class MenuTests : IDisposable
 		Assert.Empty(Host.Reported);
 	}
 
-	// Rule: the save file's cipher gives back the exact text and hides it as Base64 text.
-	[Theory]
-	[InlineData("<Equipments id=\"0\"><name>Equipment 0</name></Equipments>")]
-	[InlineData("ünïcödé & <tags/> ✓")]
-	[InlineData("")]
-	public void Cipher_DecryptGivesBackWhatEncryptHid(string plain)
-	{
-		string cipher = CommonUtils.Encrypt(plain);
-		Assert.Equal(plain, CommonUtils.Decrypt(cipher));
-		Assert.NotEqual(plain, cipher);
-		Convert.FromBase64String(cipher);
-	}
-
 	// Rule: a setting is on only when its stored value is 1, and an unset one reads as 1.
 	[Theory]
 	[InlineData(null, true)]

@@ -14,15 +14,17 @@ public class WarriorTests
 	static bool Near(Vector3 a, Vector3 b) => (a - b).magnitude < 0.01f;
 
 	// The level scene's player side: PlayerManager with camera, MoveObject, the warrior with its pads.
-	static WarriorScript Warrior()
+	static WarriorScript Warrior() => (WarriorScript)Player(typeof(WarriorScript));
+
+	static FauxGravityBody Player(System.Type type)
 	{
 		Host.Clear();
 		var pm = Add<PlayerManager>("PlayerManager");
 		pm.mCamera = Add<CameraController>("camera");
 		var mo = Add<MoveObject>("MoveObject");
-		var w = Add<WarriorScript>("warrior");
+		dynamic w = new GameObject("warrior").AddComponent(type);
 		w.tag = "Player";
-		mo.mainChar = Add<Animation>("model", w.transform).gameObject;
+		mo.mainChar = Add<Animation>("model", (Transform)w.transform).gameObject;
 		mo.mainChar.tag = "Player";
 		w.moveTouchPad = Add<Joystick>("move");
 		w.jumpTouchPad = Add<Joystick>("jump");
@@ -95,20 +97,22 @@ public class WarriorTests
 		Assert.Equal(5f, rb.velocity.y, 3);
 	}
 
-	[Fact]
-	public void Rule_AttackPad_HeldGivesOneAttackPerTouch()
+	[Theory]
+	[InlineData(typeof(WarriorScript))]
+	[InlineData(typeof(PlayerGravityBodyJS))]
+	public void Rule_AttackPad_HeldGivesOneAttackPerTouch(System.Type type)
 	{
-		var w = Warrior();
+		dynamic w = Player(type);
 		w.attackTouchPad.fingerDown = true;
 		Host.Frame();
-		Assert.True(w.isAttacking);
+		Assert.True(MoveObject.use.charIsAttack);
 		Host.Run(3);
-		Assert.False(w.isAttacking);
+		Assert.False(MoveObject.use.charIsAttack);
 		w.attackTouchPad.fingerDown = false;
 		Host.Frame();
 		w.attackTouchPad.fingerDown = true;
 		Host.Frame();
-		Assert.True(w.isAttacking);
+		Assert.True(MoveObject.use.charIsAttack);
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 /// <summary>
-/// One row of ints, so that an array of rows shows in the inspector.
+/// One row of a table that the inspector edits (EnemyAI.proc_sequence).
 /// </summary>
 [System.Serializable]
 public class MultiDimensionalInt {
-	public int[] intArray;
 }

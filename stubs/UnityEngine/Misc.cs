@@ -59,8 +59,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") => D().TryGetValue(key, out var v) ? v : defaultValue;
 		public static void SetString(string key, string value) => S(key, value);
 		public static bool HasKey(string key) => D().ContainsKey(key);
-		public static void Save() { }
-		public static void DeleteAll() => File.Delete(F);
 	}
 
 	public static class AudioListener
@@ -72,10 +70,8 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public List<AudioClip> played = new List<AudioClip>();
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1) => played.Add(clip);
-		public void Play() => played.Add(clip);
 	}
 
 	public static class Social
