@@ -266,6 +266,10 @@ public class EnemyTests
 		var p = Object.FindObjectOfType<ParticleBaseController>();
 		Assert.Equal(6, p.damage);
 		Assert.True(p.autoDestroy);
+		b.CancelTeleportSequence();
+		Assert.False(b.isSkilling);
+		Assert.True(b.go_Animation.activeSelf);
+		Assert.Equal(20, Math.Abs(b.transform.position.x));
 		Until(() => !b.isSkilling, 1);
 		Assert.Equal(20, Math.Abs(b.transform.position.x));
 		Hit(b, 60);
