@@ -198,6 +198,8 @@ public class EnemyTests
 		Host.Frame();
 		Assert.Equal(1, fx.transform.childCount);
 		Assert.True(e == null);
+		Host.Frame();
+		Assert.Equal(0, HudRootCon.go.transform.childCount);
 	}
 
 	// Job 5
@@ -244,6 +246,7 @@ public class EnemyTests
 		Assert.Equal(2, drop.quantity);
 		Assert.Equal(1, fx.transform.childCount);
 		Assert.True(e == null);
+		Assert.Equal(0, HudRootCon.go.transform.childCount);
 	}
 
 	// Job 6
@@ -272,10 +275,13 @@ public class EnemyTests
 		Assert.Equal(20, Math.Abs(b.transform.position.x));
 		Until(() => !b.isSkilling, 1);
 		Assert.Equal(20, Math.Abs(b.transform.position.x));
+		Host.Run(1);
+		Assert.Single(Shown(b, "hudtext"), t => t == "Nyahahaha!");
 		Hit(b, 60);
 		Assert.True(b.isDead);
 		Host.Run(1.1f);
 		Assert.True(b == null);
+		Assert.Equal(0, HudRootCon.go.transform.childCount);
 	}
 
 	// Job 7
@@ -391,6 +397,8 @@ public class EnemyTests
 		Assert.False(sw.hitBox.activeSelf);
 		Until(() => sw.hitBox.activeSelf);
 		sw.hitBox.SendMessage("OnTriggerEnter", attack);
+		health.enabled = false;
+		health.enabled = true;
 		Hit(sw, 20);
 		Assert.Equal(11, health.HitPoints);
 		Assert.Contains("19", Shown(sw, "hudtext"));
@@ -399,6 +407,9 @@ public class EnemyTests
 		Assert.False(sw.meleeDamageBox.activeSelf || sw.hitBox.activeSelf);
 		proxy.SendMessage("onDeathAnimationComplete");
 		Assert.True(gm.endScreen.activeSelf);
+		Object.Destroy(w);
+		Host.Run(0.1f);
+		Assert.Equal(0, HudRootCon.go.transform.childCount);
 	}
 
 	// Job 10
@@ -629,7 +640,7 @@ public class EnemyTests
 		item.GetComponent<DroppedItemManager>().DestroyMeNow(hero.transform);
 		Host.Run(0.1f);
 		Assert.Equal(hitpoints, hero.hitpoints);
-		Assert.Equal(stays, item.activeSelf);
+		Assert.Equal(stays ? "active" : "destroyed", item == null ? "destroyed" : item.activeSelf ? "active" : "hidden");
 		Assert.Equal(stays ? 0 : 1, fx.GetComponentsInChildren<Transform>().Count(t => t.name == "pickupFX(Clone)"));
 	}
 

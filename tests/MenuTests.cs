@@ -87,14 +87,14 @@ public class MenuTests : IDisposable
 		Assert.Null(ItemContainer.Load(file));
 		Assert.Null(ConsumableContainer.Load(file));
 		var ec = new EquipmentContainer();
-		ec.equipments.Add(new Equipment { id = 7, name = "sword", min_damage = 5, bonus_stats = new int[7] });
+		ec.equipments.Add(new Equipment { id = 7, name = "épée", min_damage = 5, bonus_stats = new int[7] });
 		ec.Save(file);
 		var eq = EquipmentContainer.Load(file).equipments.Single();
-		Assert.Equal((7, "sword", 5, 7), (eq.id, eq.name, eq.min_damage, eq.bonus_stats.Length));
+		Assert.Equal((7, "épée", 5, 7), (eq.id, eq.name, eq.min_damage, eq.bonus_stats.Length));
 		Assert.Equal("Equipments", EquipmentContainer.LoadXML(file).DocumentElement.FirstChild.Name);
 		string text = ec.Save2();
 		Assert.Contains("<Equipments id=\"7\">", text);
-		Assert.Equal("sword", EquipmentContainer.LoadFromText(text).equipments[0].name);
+		Assert.Equal("épée", EquipmentContainer.LoadFromText(text).equipments[0].name);
 		var ic = new ItemContainer();
 		ic.items.Add(new Item { id = 1, name = "key" });
 		ic.Save(file);

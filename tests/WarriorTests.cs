@@ -115,6 +115,18 @@ public class WarriorTests
 		Assert.True(MoveObject.use.charIsAttack);
 	}
 
+	[Theory]
+	[InlineData(typeof(WarriorScript))]
+	[InlineData(typeof(PlayerGravityBodyJS))]
+	public void Rule_GroundContact_GivesGroundDragToThePlayer(System.Type type)
+	{
+		var w = Player(type);
+		w.m_Attractor = Add<FauxGravityAttractor>("planet");
+		w.gameObject.SendMessage("OnCollisionEnter", new Collision(new GameObject("ground") { tag = "WorldObject" }));
+		Host.Frame();
+		Assert.Equal(0.1f, w.GetComponent<Rigidbody>().drag);
+	}
+
 	[Fact]
 	public void Job3_PrototypeEnemy_ChasesAttacksAndGivesUp()
 	{

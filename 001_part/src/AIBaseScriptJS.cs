@@ -108,6 +108,7 @@ public class AIBaseScriptJS : FauxGravityBody
 	}
 	
 	public override void  OnCollisionEnter ( Collision collision  ){
+		base.OnCollisionEnter(collision)	;
 		if (collision.gameObject.tag == "game_ground") {
 			if (!( this.isGrounded)) {
 				this.isGrounded = true	;

@@ -190,6 +190,7 @@ public class PlayerGravityBodyJS : FauxGravityBody
 	}
 	
 	public override void  OnCollisionEnter ( Collision collision  ){
+		base.OnCollisionEnter(collision)	;
 		if (collision.gameObject.tag == "game_ground") {
 			if (!( this.isGrounded)) {
 				this.isGrounded = true	;

@@ -271,6 +271,7 @@ public class WarriorScript : FauxGravityBody
 	}
 	
 	public override void  OnCollisionEnter ( Collision collision  ){
+		base.OnCollisionEnter(collision)	;
 		if (collision.gameObject.tag == "game_ground") {
 			if (!( this.isGrounded)) {
 				this.isGrounded = true	;

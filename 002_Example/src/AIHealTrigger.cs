@@ -10,8 +10,8 @@ public class AIHealTrigger : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		// Reads the parent's tag, so a collider that has no parent transform throws here.
-		if(other.transform.parent.tag.Equals("enemies"))
+		// Reads the parent's tag; a collider that has no parent transform is not an enemy's.
+		if(other.transform.parent != null && other.transform.parent.tag.Equals("enemies"))
 		{
 			other.transform.parent.gameObject.SendMessage("receiveHeal", parentHeal.healAmount, SendMessageOptions.DontRequireReceiver);
 		}

@@ -25,10 +25,9 @@ public class AIHealer : MonoBehaviour
 
 	void castHeal()
 	{
-		// Stopping by name only matches coroutines started by name; this one is started from an
-		// enumerator.
+		// Stopping by name only matches coroutines started by name, so doHeal is started by name.
 		StopCoroutine("doHeal");
-		StartCoroutine(doHeal());
+		StartCoroutine("doHeal");
 		healFXPrefab.SetActive(true);
 		Invoke("disableHealFX", 2f);
 	}

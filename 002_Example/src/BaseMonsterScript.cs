@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shared base for monsters: it spawns a floating damage label under the HUD root and keeps the
-/// melee and death flags.
+/// Shared base for monsters: it spawns a floating damage label under the HUD root, removed with
+/// the monster, and keeps the melee and death flags.
 /// </summary>
 public class BaseMonsterScript : MonoBehaviour 
 {	
@@ -10,6 +10,7 @@ public class BaseMonsterScript : MonoBehaviour
 	public bool isDead;
 
 	private HUDText hudtext;
+	private GameObject ht;
 
 	[SerializeField]	
 	private GameObject hudTextPrefab;
@@ -28,10 +29,16 @@ public class BaseMonsterScript : MonoBehaviour
 		
 	}
 
+	// The damage label lives under the shared HUD root, so it goes with the monster.
+	public virtual void OnDestroy()
+	{
+		Destroy(ht);
+	}
+
 	private void initHudText()
 	{
 		// The label follows htTarget, so htTarget has to be assigned before Start runs.
-		GameObject ht = NGUITools.AddChild(HudRootCon.go, hudTextPrefab);
+		ht = NGUITools.AddChild(HudRootCon.go, hudTextPrefab);
 		UIFollowTarget htf = ht.GetComponentInChildren<UIFollowTarget>();
 		htf.target = htTarget;
 

@@ -16,6 +16,7 @@ public class BasicEnemy : FauxGravityBody
 	public int mGravityID;
 
 	private HUDText hudtext;
+	private GameObject ht;
 
 	public GameObject hudTextPrefab;
 
@@ -155,7 +156,7 @@ public class BasicEnemy : FauxGravityBody
 	
 	private void initHudText()
 	{
-		GameObject ht = NGUITools.AddChild(HudRootCon.go, hudTextPrefab);
+		ht = NGUITools.AddChild(HudRootCon.go, hudTextPrefab);
 		UIFollowTarget htf = ht.GetComponentInChildren<UIFollowTarget>();
 		htf.target = htTarget;
 
@@ -270,6 +271,13 @@ public class BasicEnemy : FauxGravityBody
 		// filter by target itself.
 		Messenger.AddListener<PlayerDamageVO>(SevenConstants.eventEnemyTakeDmg, ApplyDamage);
 	}
+
+	void OnDestroy()
+	{
+		// A destroyed enemy stops listening, and its HUD text under the shared HUD root goes too.
+		Messenger.RemoveListener<PlayerDamageVO>(SevenConstants.eventEnemyTakeDmg, ApplyDamage);
+		Destroy(ht);
+	}
 	
 	public void ApplyDamage(PlayerDamageVO damageVO)
 	{
@@ -355,7 +363,7 @@ public class BasicEnemy : FauxGravityBody
             new ItemDropVO(15, 1, 1005, 1502, "sword"),
             new ItemDropVO(15, 1, 1005, 1501, "sword")
         };
-        int[,] dropList = new int[3, 3];
+        int[,] dropList = new int[3, 4];
 
         for (int i = 0; i < dropList.GetLength(0); i++)
         {
@@ -385,7 +393,6 @@ public class BasicEnemy : FauxGravityBody
                     GameObject go = NGUITools.AddChild(HudRootCon.go, itemDropPrefab);
                     goD.layer = itemDropParentPrefab.layer;
                     DroppedItemManager dim = goD.GetComponent<DroppedItemManager>();
-                    // Reads column 3 of a 3x3 array, which is outside its bounds.
                     dim.itemType = dropList[i, 3];
 
                     FauxGravityBody dimF = goD.GetComponent<FauxGravityBody>();

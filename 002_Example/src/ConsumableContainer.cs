@@ -32,9 +32,8 @@ public class ConsumableContainer
 		var serializer = new XmlSerializer(typeof(ConsumableContainer));
 		MemoryStream memoryStream = new MemoryStream();
 		serializer.Serialize(memoryStream, this);
-		// ASCII decoding turns any non-ASCII character into a question mark in the returned
-		// string.
-		return Encoding.ASCII.GetString(memoryStream.ToArray());
+		// The serializer writes UTF-8, so the text is decoded as UTF-8.
+		return Encoding.UTF8.GetString(memoryStream.ToArray());
 	}
 
 	public static ConsumableContainer Load(string path) 

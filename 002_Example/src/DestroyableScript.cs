@@ -45,8 +45,9 @@ public class DestroyableScript : MonoBehaviour {
 			}
 			
 			// Checked after the decrement so the hit that reaches zero also starts the death;
-			// later events at zero run this again until the object is gone.
+			// clearing isHit keeps later events from running it again.
 			if(hitPoints == 0) {
+				isHit = false;
 				PlayDeathFX();
 				Destroy(GetComponent<BoxCollider>());
 				Destroy(goHitBox);

@@ -65,8 +65,9 @@ public class DroppedItemManager : MonoBehaviour {
 		go.transform.position = targetTransform.position;
 		go.transform.rotation = targetTransform.rotation;
 
-		// Deactivating rather than destroying leaves the 30 second timer to remove the object.
+		// Deactivating stops the 30 second timer, so the picked-up item is destroyed here.
 		this.gameObject.SetActive(false);
+		Destroy(gameObject);
 	}
 
 	private IEnumerator onParticleDurationEnd()

@@ -71,6 +71,9 @@ public class EnemyAI : FauxGravityBody {
 
 	private HUDText hudtext;
 	private HUDText hudtextdamage;
+	private GameObject go_HUDText;
+	private GameObject go_HUDTextDamage;
+	private GameObject indicator;
 
 	public GameObject hudTextPrefab;
 	public GameObject hudTextDamagePrefab;
@@ -260,8 +263,8 @@ public class EnemyAI : FauxGravityBody {
 		}
 	}
 	void initHudText(){
-		GameObject go_HUDText = NGUITools.AddChild(HudRootCon.go, hudTextPrefab);
-		GameObject go_HUDTextDamage = NGUITools.AddChild(HudRootCon.go, hudTextDamagePrefab);
+		go_HUDText = NGUITools.AddChild(HudRootCon.go, hudTextPrefab);
+		go_HUDTextDamage = NGUITools.AddChild(HudRootCon.go, hudTextDamagePrefab);
 
 		UIFollowTarget thfg = go_HUDText.GetComponentInChildren<UIFollowTarget>();
 		UIFollowTarget thdg = go_HUDTextDamage.GetComponentInChildren<UIFollowTarget>();
@@ -327,9 +330,9 @@ public class EnemyAI : FauxGravityBody {
 		if (m_Attractor != null) {
 			m_Attractor.Attract (this);
 		}
-		// There is no movement while turning, attacking or using a skill. isRotating is cleared by
-		// the Rotation coroutine.
-		if(moveToTarget && playerTarget != null && !canAttack && !isRotating && !isSkilling){
+		// There is no movement while turning, attacking, using a skill or dead. isRotating is
+		// cleared by the Rotation coroutine.
+		if(moveToTarget && playerTarget != null && !canAttack && !isRotating && !isSkilling && !isDead){
 			Transform thisAnimTransform = go_Animation.transform;
 			//take into account max speed
 			if(mRigidbody.velocity.magnitude < f_MaxSpeed) {
@@ -404,6 +407,9 @@ public class EnemyAI : FauxGravityBody {
 	
 	void OnDestroy () {
 		Messenger.RemoveListener<PlayerDamageVO> (SevenConstants.eventEnemyTakeDmg, ApplyDamage);
+		// The HUD texts live under the shared HUD root, so they go with the enemy.
+		Destroy(go_HUDText);
+		Destroy(go_HUDTextDamage);
 	}
 	
 	/// <summary>
@@ -485,7 +491,7 @@ public class EnemyAI : FauxGravityBody {
 		if(skillParticlePrefab == null || skillParticlePrefab.Length == 0)
 			return;
 		if (rangedTarget != null && rangedParticlePrefab != null) {
-			GameObject go_RangeProjectile = GenericObjectPooling.instance.getPooledObject(rangedParticlePrefab);
+			GameObject go_RangeProjectile = GenericObjectPooling.instance.getPooledObject(skillParticlePrefab[skill_idx]);
 			
 			if(go_RangeProjectile == null) return;
 			
@@ -898,7 +904,8 @@ public class EnemyAI : FauxGravityBody {
 	public bool showIndicator = true;
 	/* enemy indicator */
 	void OnEnable () {
-		// The indicator follows this transform. A new one is made each time the object is enabled.
+		// The indicator follows this transform. A new one is made each time the object is enabled
+		// and removed when it is disabled.
 		if (showIndicator) {
 			GameObject newChild = Instantiate (Resources.Load ("UI/enemyIndicatorNormal", typeof(GameObject))) as GameObject;
 			if(newChild){
@@ -907,10 +914,11 @@ public class EnemyAI : FauxGravityBody {
 				newChild.GetComponent<UI2DSprite>().enabled = false;
 				UIFollowTarget followComp = newChild.GetComponent<UIFollowTarget>();
 				followComp.target = transform;
+				indicator = newChild;
 			}
 		}
 	}
 	void OnDisable () {
-
+		Destroy(indicator);
 	}
 }

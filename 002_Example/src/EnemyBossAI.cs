@@ -51,6 +51,9 @@ public class EnemyBossAI : FauxGravityBody {
 
 	private HUDText hudtext;
 	private HUDText hudtextdamage;
+	private GameObject hudTextContainer;
+	private GameObject hudTextDamageContainer;
+	private GameObject indicator;
 	
 	public GameObject hudTextPrefab;
 	public GameObject hudTextDamagePrefab;
@@ -276,8 +279,8 @@ public class EnemyBossAI : FauxGravityBody {
 
 	
 	void initHudText () {
-		GameObject hudTextContainer = NGUITools.AddChild (HudRootCon.go , hudTextPrefab);
-		GameObject hudTextDamageContainer = NGUITools.AddChild (HudRootCon.go , hudTextDamagePrefab);
+		hudTextContainer = NGUITools.AddChild (HudRootCon.go , hudTextPrefab);
+		hudTextDamageContainer = NGUITools.AddChild (HudRootCon.go , hudTextDamagePrefab);
 		
 		UIFollowTarget uhud = hudTextContainer.GetComponentInChildren<UIFollowTarget>();
 		UIFollowTarget uhuddmg = hudTextDamageContainer.GetComponentInChildren<UIFollowTarget>();
@@ -345,7 +348,7 @@ public class EnemyBossAI : FauxGravityBody {
 			m_Attractor.Attract(this);
 		}
 		
-		if(moveToTarget && playerTarget!=null && !canAttack && !isRotating && !isSkilling){	
+		if(moveToTarget && playerTarget!=null && !canAttack && !isRotating && !isSkilling && !isDead){	
 			Transform lastTransform;
 			lastTransform = go_Character.transform;
 			
@@ -425,6 +428,9 @@ public class EnemyBossAI : FauxGravityBody {
 	
 	void OnDestroy () {
 		Messenger.RemoveListener<PlayerDamageVO> ( SevenConstants.eventEnemyTakeDmg , ApplyDamage);
+		// The HUD texts live under the shared HUD root, so they go with the boss.
+		Destroy(hudTextContainer);
+		Destroy(hudTextDamageContainer);
 	}
 	
 	public void DoSkillTriggerCheck() {
@@ -453,7 +459,7 @@ public class EnemyBossAI : FauxGravityBody {
 							// Index 1 is the teleport skill and has its own sequence. Every other
 							// index plays its animation and applies damage.
 							if (i==1) {
-								StartCoroutine(SKSkill2Sequence());
+								StartCoroutine("SKSkill2Sequence");
 							} else {
 								StartCoroutine(_playSkillAnim(i, skill_damage[i]));
 							}
@@ -947,12 +953,12 @@ public class EnemyBossAI : FauxGravityBody {
 		GameObject skillGO_Effect =        Instantiate(skillFXPrefab,go_Character.transform.position,go_Character.transform.rotation) as GameObject; 
 		skillGO_Effect.transform.parent = go_Character.transform;
 		go_Animation.GetComponent<Animation>().Stop();
-		StartCoroutine(SKSkill2Sequence());
+		StartCoroutine("SKSkill2Sequence");
 	}
 	
 	public void CancelTeleportSequence() {
-		// StopCoroutine by name only stops coroutines started by name. SKSkill2Sequence is started
-		// by reference elsewhere.
+		// StopCoroutine by name only stops coroutines started by name, so SKSkill2Sequence is always
+		// started by name.
 		StopCoroutine("SKSkill2Sequence");
 		// The landing point depends on facing: left uses the first teleport child and right uses
 		// the second, so the parent needs at least two children.
@@ -1014,7 +1020,7 @@ public class EnemyBossAI : FauxGravityBody {
 	}
 	
 	void OnEnable () {
-		// A new indicator is created on every enable and nothing here removes it.
+		// A new indicator is created on every enable and removed on disable.
 		GameObject indi = Instantiate(Resources.Load("UI/enemyIndicatorBoss", typeof(GameObject))) as GameObject;
 		if (indi) {
 			indi.transform.parent = HudRootCon.go.transform;
@@ -1022,10 +1028,11 @@ public class EnemyBossAI : FauxGravityBody {
 			indi.GetComponent<UI2DSprite>().enabled = false;
 			UIFollowTarget comp = indi.GetComponent<UIFollowTarget>();
 			comp.target = transform;
+			indicator = indi;
 		}
 	}
 	
 	void OnDisable () {
-		
+		Destroy(indicator);
 	}
 }

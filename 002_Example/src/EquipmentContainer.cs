@@ -32,8 +32,8 @@ public class EquipmentContainer
 		var serializer = new XmlSerializer(typeof(EquipmentContainer));
 		MemoryStream memoryStream = new MemoryStream();
 		serializer.Serialize(memoryStream, this);
-		// ASCII decoding replaces non-ASCII characters with question marks in the returned text.
-		return Encoding.ASCII.GetString(memoryStream.ToArray());
+		// The serializer writes UTF-8, so the text is decoded as UTF-8.
+		return Encoding.UTF8.GetString(memoryStream.ToArray());
 	}
 
 	public static EquipmentContainer Load(string path) 

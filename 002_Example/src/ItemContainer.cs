@@ -32,8 +32,8 @@ public class ItemContainer
 		var serializer = new XmlSerializer(typeof(ItemContainer));
 		MemoryStream memoryStream = new MemoryStream();
 		serializer.Serialize(memoryStream, this);
-		// ASCII decoding turns non-ASCII characters into question marks in the returned string.
-		return Encoding.ASCII.GetString(memoryStream.ToArray());
+		// The serializer writes UTF-8, so the text is decoded as UTF-8.
+		return Encoding.UTF8.GetString(memoryStream.ToArray());
 	}
 
 	public static ItemContainer Load(string path) 

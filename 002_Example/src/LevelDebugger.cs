@@ -20,8 +20,9 @@ public class LevelDebugger : MonoBehaviour {
 			playerScript =	PlayerManager.use.mPlayer.GetComponent<WarriorScript>();
 		}
 
-		// Level stays within 1 to maxLevel; presses past either end are ignored and send no stats.
-		if(currentLevel < maxLevel) {
+		// Level stays within 1 to maxLevel; presses past either end, or with no player yet, are
+		// ignored and send no stats.
+		if(currentLevel < maxLevel && playerScript != null) {
 			currentLevel ++;
 			playerScript.DebugPlayerStats(currentLevel);
 			updateLevelLabel();
@@ -34,7 +35,7 @@ public class LevelDebugger : MonoBehaviour {
 			playerScript =	PlayerManager.use.mPlayer.GetComponent<WarriorScript>();
 		}
 
-		if(currentLevel > 1) {
+		if(currentLevel > 1 && playerScript != null) {
 			currentLevel --;
 			playerScript.DebugPlayerStats(currentLevel);
 			updateLevelLabel();

@@ -33,15 +33,13 @@ public class MonsterHealthManager : MonoBehaviour
 		{
 			baseScript = GetComponent<BaseMonsterScript>();
 		}
-
-		// Subscribes in Start but unsubscribes in OnDisable, so re-enabling the object does not
-		// subscribe it again.
-		Messenger.AddListener<PlayerDamageVO>(SevenConstants.eventEnemyTakeDmg, ApplyDamage);
 	}
 
 	void OnEnable()
 	{
-
+		// Subscribes on every enable, as OnDisable unsubscribes, so a re-enabled monster still
+		// takes damage.
+		Messenger.AddListener<PlayerDamageVO>(SevenConstants.eventEnemyTakeDmg, ApplyDamage);
 	}
 
 	void OnDisable()

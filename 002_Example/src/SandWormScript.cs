@@ -29,7 +29,7 @@ public class SandWormScript : BaseMonsterScript {
     private bool[] sandBlastPatterns1 = new bool[] {false, true, true, true};
     private bool[] sandBlastPatterns2 = new bool[] {true, false, true, true};
     private bool[] sandBlastPatterns3 = new bool[] {true, true, false, true};
-    private bool[] sandBlastPatterns4 = new bool[] {true, false, true, true};
+    private bool[] sandBlastPatterns4 = new bool[] {true, true, true, false};
 
 
     protected float t = 0.033f;

@@ -23,9 +23,8 @@ public class WarpPointManager : MonoBehaviour {
 
 	void OnTriggerExit(Collider trigger){
 		if (trigger.gameObject.tag == "Player") {
-			// ws is only assigned in OnTriggerStay, so an exit with no prior stay would
-			// dereference null.
-			if (ws.isInPortal){
+			// ws is only assigned in OnTriggerStay; an exit with no prior stay has nothing to clear.
+			if (ws != null && ws.isInPortal){
 				ws.isInPortal = false;
 			}
 		}
