@@ -15,7 +15,7 @@ public class AIBaseScriptJS : FauxGravityBody
 	public GameObject enemyChar ;
 	public float trackingTime  = 2f;
 	private string currDir  = "right";
-	private float  __gWaitSystem ;
+	private float  waitTimeLeft ;
 	private bool hasDetectedEnemy ;
 	private bool tmpHasDetectedEnemy ;
 	private bool canAttack  = true;
@@ -91,18 +91,18 @@ public class AIBaseScriptJS : FauxGravityBody
 	}
 	
 	public virtual void  instantDetect ( bool detect  ){
-		this.__gWaitSystem = 0f	;
+		this.waitTimeLeft = 0f	;
 		this.hasDetectedEnemy = detect	;
 	}
 	
 	/// <summary>
-	/// Counts __gWaitSystem down each frame; instantDetect and cancelAttackAnimation zero it, which
+	/// Counts waitTimeLeft down each frame; instantDetect and cancelAttackAnimation zero it, which
 	/// ends this wait early.
 	/// </summary>
 	public virtual IEnumerator  undetectTarget ( float seconds  ){
-		this.__gWaitSystem = seconds	;
-		while ( this.__gWaitSystem > 0) {
-			this.__gWaitSystem -= Time.deltaTime	;
+		this.waitTimeLeft = seconds	;
+		while ( this.waitTimeLeft > 0) {
+			this.waitTimeLeft -= Time.deltaTime	;
 			yield return null	;
 		}
 	}
@@ -138,18 +138,18 @@ public class AIBaseScriptJS : FauxGravityBody
 	}
 	
 	public virtual void  cancelAttackAnimation (){
-		this.__gWaitSystem = 0f	;
+		this.waitTimeLeft = 0f	;
 		this.bolLoopAttackAnim = false	;
 		this.isAttacking = false	;
 	}
 	
 	/// <summary>
-	/// Shares __gWaitSystem with undetectTarget, so starting one wait resets the other.
+	/// Shares waitTimeLeft with undetectTarget, so starting one wait resets the other.
 	/// </summary>
 	public virtual IEnumerator  attackSeqWaitForSeconds ( float seconds  ){
-		this.__gWaitSystem = seconds	;
-		while ( this.__gWaitSystem > 0) {
-			this.__gWaitSystem -= Time.deltaTime	;
+		this.waitTimeLeft = seconds	;
+		while ( this.waitTimeLeft > 0) {
+			this.waitTimeLeft -= Time.deltaTime	;
 			yield return null	;
 		}
 	}

@@ -17,7 +17,7 @@ public class PlayerGravityBodyJS : FauxGravityBody
 	private bool canAttack  = true;
 	public bool bolLoopAttackAnim ;
 	private string currDir  = "right";
-	private float  __gWaitSystem ;
+	private float  waitTimeLeft ;
 	
 	public virtual float HorizontalForce
 	{
@@ -165,14 +165,14 @@ public class PlayerGravityBodyJS : FauxGravityBody
 	}
 	
 	public virtual void  cancelAttackAnimation (){
-		this.__gWaitSystem = 0f	;
+		this.waitTimeLeft = 0f	;
 		this.bolLoopAttackAnim = false	;
 	}
 	
 	public virtual IEnumerator  attackSeqWaitForSeconds ( float seconds  ){
-		this.__gWaitSystem = seconds	;
-		while ( this.__gWaitSystem > 0) {
-			this.__gWaitSystem -= Time.deltaTime	;
+		this.waitTimeLeft = seconds	;
+		while ( this.waitTimeLeft > 0) {
+			this.waitTimeLeft -= Time.deltaTime	;
 			yield return null	;
 		}
 	}

@@ -18,7 +18,7 @@ public class WarriorScript : FauxGravityBody
 	private bool canAttack  = true;
 	public bool bolLoopAttackAnim ;
 	private string currDir  = "right";
-	private float  __gWaitSystem ;
+	private float  waitTimeLeft ;
 	public float hitpoints  = 100f;
 	public float maxHitpoints  = 100f;
 	public int hitRating  = 10;
@@ -190,7 +190,7 @@ public class WarriorScript : FauxGravityBody
 	}
 	
 	public virtual void  cancelAttackAnimation (){
-		this.__gWaitSystem = 0f	;
+		this.waitTimeLeft = 0f	;
 		this.bolLoopAttackAnim = false	;
 	}
 	
@@ -251,9 +251,9 @@ public class WarriorScript : FauxGravityBody
 	}
 	
 	public virtual IEnumerator  attackSeqWaitForSeconds ( float seconds  ){
-		this.__gWaitSystem = seconds	;
-		while ( this.__gWaitSystem > 0) {
-			this.__gWaitSystem -= Time.deltaTime	;
+		this.waitTimeLeft = seconds	;
+		while ( this.waitTimeLeft > 0) {
+			this.waitTimeLeft -= Time.deltaTime	;
 			yield return null	;
 		}
 	}
