@@ -283,7 +283,6 @@ public class EnemyAI : FauxGravityBody {
 	void assignSkills(){
 		if (hasSkill && skill_id != null && skill_id.Length > 0) {
 			skill_list = new Skill[skill_id.Length];
-			SkillManager tmpContainer = new SkillManager();
 			for (int i = 0; i < skill_id.Length; i++) {
 				skill_list [i] = CommonUtils.getSkillById(skill_id [i]);
 			}
@@ -339,7 +338,6 @@ public class EnemyAI : FauxGravityBody {
 				// Distances are rounded, so a player within half a unit on x gives no new push.
 				// force_direction then keeps its previous value.
 				float direction_x = Mathf.Round(playerTarget.transform.position.x - transform.position.x);
-				float direction_y = Mathf.Round(playerTarget.transform.position.y - transform.position.y);
 				if (direction_x != 0 && playerTarget.transform.position.x > transform.position.x) {
 					// On the lower hemisphere the local right axis points the opposite way on
 					// screen, so the sign of the force and the facing are swapped.
@@ -480,7 +478,6 @@ public class EnemyAI : FauxGravityBody {
 	public void applyDamageToTargets(int damage) {
 		if (playerTarget == null)
 			return;
-		int dodgeRate = (int)((float)baseDex*0.65f);
 		Messenger.Broadcast<EnemyDamageVO> (SevenConstants.eventPlayerTakeDmg,
 		                                    new EnemyDamageVO (playerTarget.transform.root.gameObject,
 		                                                       new int[] { baseHit, damage }
@@ -732,8 +729,6 @@ public class EnemyAI : FauxGravityBody {
 		
 		float rarityMulti = 1;		
 		
-		Dictionary <float, int> d2 = new Dictionary<float,int>();
-		int bonus_stats = 0;
 		int bonus_def_stats = 0;
 		int bonus_attributes = 0;
 		int max_bonus_stat = 0;

@@ -158,7 +158,6 @@ public class EnemyBossAI : FauxGravityBody {
 	
 	private bool isUpperHemishpere = true;
     public int expToGive = 3;
-    static Dictionary<string, int> wb;
 	
 	// Use this for initialization
 	void Start () {
@@ -296,7 +295,6 @@ public class EnemyBossAI : FauxGravityBody {
 		if (hasSkill) {
 			if (skill_id != null && skill_id.Length > 0) {
 				skill_list = new Skill[skill_id.Length];
-				SkillManager skMgr = new SkillManager();
 				for (int i=0; i<skill_id.Length; i++ ) {
 					skill_list[i] = CommonUtils.getSkillById(skill_id[i]);
 				} 
@@ -356,7 +354,6 @@ public class EnemyBossAI : FauxGravityBody {
 			if(mRigidbody.velocity.magnitude < f_MaxSpeed){
 				// horizontal movement
 				float mDirectionX = Mathf.Round(playerTarget.transform.position.x-transform.position.x);
-				float mDirectionY = Mathf.Round(playerTarget.transform.position.y-transform.position.y);
 				if(mDirectionX!=0 && playerTarget.transform.position.x>transform.position.x){
 					// On the lower hemisphere the local right axis points the other way, so the
 					// sign of the force and the facing are swapped.
@@ -553,7 +550,6 @@ public class EnemyBossAI : FauxGravityBody {
 			
 			FauxGravityBody mFauxGb = spawnedTurret.GetComponent<FauxGravityBody>();
 			mFauxGb.m_Attractor = m_Attractor;
-			int hit_rating = (int)(baseDex*.50f);
 			ParticleBaseController pBase = spawnedTurret.GetComponent<ParticleBaseController>();
 			pBase.triggerController.isPlayer = false;
 			pBase.damage = base_damage;
@@ -738,11 +734,9 @@ public class EnemyBossAI : FauxGravityBody {
 		}
 		
 		float finalMultiplier = 1f;
-		weight_table = new Dictionary<float, int>();
 		int maxBonus = 0;
 		int maxDefBonus = 0;
 		int maxBonusAttribute = 0;
-		int bonusStatSize = 0;
 		
 		switch (rarity) {
 			case 2:

@@ -8,7 +8,6 @@ public class FauxGravityAttractor : MonoBehaviour
 	public float m_Gravity  = -10f;
 	
 	public virtual void  Attract ( FauxGravityBody body  ){
-		bool useL = true	;
 		Vector3 gravityUp ;
 		Rigidbody body_rigidbody ;
 		// Up is the direction from the attractor's centre to the body; with m_Gravity negative the
@@ -24,7 +23,7 @@ public class FauxGravityAttractor : MonoBehaviour
 		else {
 			body_rigidbody.drag = 1f	;
 		}
-		if (body_rigidbody.freezeRotation == useL) {
+		if (body_rigidbody.freezeRotation) {
 			Quaternion targetRot ;
 			Transform tTrans ;
 			tTrans = body.transform	;

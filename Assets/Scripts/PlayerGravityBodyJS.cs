@@ -42,31 +42,27 @@ public class PlayerGravityBodyJS : FauxGravityBody
 	
 	public virtual void  Update (){
 		if (this.isGrounded) {
-			bool move ;
-			Joystick toptouchPad ;
-			move = false	;
-			toptouchPad = this.jumpTouchPad	;
+			bool jump ;
+			jump = false	;
 			// Releasing the jump pad re-arms jumping, so holding it does not jump repeatedly.
-			if (!( toptouchPad.IsFingerDown())) {
+			if (!( this.jumpTouchPad.IsFingerDown())) {
 				this.isGrounded = true	;
 			}
-			if (this.isGrounded && toptouchPad.IsFingerDown()) {
-				move = true	;
+			if (this.isGrounded && this.jumpTouchPad.IsFingerDown()) {
+				jump = true	;
 				this.isGrounded = false	;
 			}
-			if (move) {
+			if (jump) {
 				this.m_Jumping = true	;
 			}
 		}
 		bool attack ;
-		Joystick bottomtouchPad ;
 		attack = false	;
-		bottomtouchPad = this.attackTouchPad	;
 		// Same press-and-release gate for attacks: one attack per touch.
-		if (!( bottomtouchPad.IsFingerDown())) {
+		if (!( this.attackTouchPad.IsFingerDown())) {
 			this.canAttack = true	;
 		}
-		if (this.canAttack && bottomtouchPad.IsFingerDown()) {
+		if (this.canAttack && this.attackTouchPad.IsFingerDown()) {
 			attack = true	;
 			this.canAttack = false	;
 		}
@@ -76,7 +72,6 @@ public class PlayerGravityBodyJS : FauxGravityBody
 	}
 	
 	public override void  FixedUpdate (){
-		bool useL = true	;
 		if (this.m_Attractor != null) {
 			this.m_Attractor.Attract(this)	;
 		}
@@ -136,7 +131,7 @@ public class PlayerGravityBodyJS : FauxGravityBody
 			// turned upright.
 			this.GetComponent<Rigidbody>().AddForce(this.transform.rotation * Vector3.right * (Nforce * this.m_Force))	;
 		}
-		if (this.m_Jumping == useL) {
+		if (this.m_Jumping) {
 			// Jump adds speed along the body's local up instead of setting it, so current motion
 			// is kept.
 			this.GetComponent<Rigidbody>().velocity = this.GetComponent<Rigidbody>().velocity + this.GetComponent<Rigidbody>().transform.up * this.m_JumpSpeed	;

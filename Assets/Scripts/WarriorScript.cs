@@ -70,29 +70,25 @@ public class WarriorScript : FauxGravityBody
 	
 	public virtual void  Update (){
 		if (this.isGrounded) {
-			bool move ;
-			Joystick toptouchPad ;
-			move = false	;
-			toptouchPad = this.jumpTouchPad	;
-			if (!( toptouchPad.IsFingerDown())) {
+			bool jump ;
+			jump = false	;
+			if (!( this.jumpTouchPad.IsFingerDown())) {
 				this.isGrounded = true	;
 			}
-			if (this.isGrounded && toptouchPad.IsFingerDown()) {
-				move = true	;
+			if (this.isGrounded && this.jumpTouchPad.IsFingerDown()) {
+				jump = true	;
 				this.isGrounded = false	;
 			}
-			if (move) {
+			if (jump) {
 				this.m_Jumping = true	;
 			}
 		}
 		bool attack ;
-		Joystick bottomtouchPad ;
 		attack = false	;
-		bottomtouchPad = this.attackTouchPad	;
-		if (!( bottomtouchPad.IsFingerDown())) {
+		if (!( this.attackTouchPad.IsFingerDown())) {
 			this.canAttack = true	;
 		}
-		if (this.canAttack && bottomtouchPad.IsFingerDown()) {
+		if (this.canAttack && this.attackTouchPad.IsFingerDown()) {
 			attack = true	;
 			this.canAttack = false	;
 		}
@@ -105,7 +101,6 @@ public class WarriorScript : FauxGravityBody
 	/// Identical to PlayerGravityBodyJS; changes to one usually need the same in the other.
 	/// </summary>
 	public override void  FixedUpdate (){
-		bool useL = true	;
 		if (this.m_Attractor != null) {
 			this.m_Attractor.Attract(this)	;
 		}
@@ -162,7 +157,7 @@ public class WarriorScript : FauxGravityBody
 			}
 			this.GetComponent<Rigidbody>().AddForce(this.transform.rotation * Vector3.right * (Nforce * this.m_Force))	;
 		}
-		if (this.m_Jumping == useL) {
+		if (this.m_Jumping) {
 			// Jump speed is added along local up, keeping sideways velocity.
 			this.GetComponent<Rigidbody>().velocity = this.GetComponent<Rigidbody>().velocity + this.GetComponent<Rigidbody>().transform.up * this.m_JumpSpeed	;
 			this.m_Jumping = false	;
