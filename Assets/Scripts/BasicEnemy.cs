@@ -233,7 +233,7 @@ public class BasicEnemy : FauxGravityBody
         // Does nothing unless the target, the spawn point and the prefab are all set.
         if(playerTarget != null && rangedTarget != null && rangedParticlePrefab != null)
         {
-		    GameObject p_hs = (GameObject)Instantiate(	rangedParticlePrefab, 
+		    GameObject p_hs = Instantiate(	rangedParticlePrefab, 
 												    rangedTarget.transform.position, 
 												    rangedTarget.transform.rotation);  
 		    FauxGravityBody fgc = p_hs.GetComponent<FauxGravityBody>();
@@ -298,7 +298,7 @@ public class BasicEnemy : FauxGravityBody
 			if(hitpoints > 0)
 			{
 				// dodging
-				int chancetoDodge = (int)((float)baseDodge/(float)dataInt[0]*100f);
+				int chancetoDodge = (int)((float)baseDodge/dataInt[0]*100f);
 
 				// this may never happen because the hit rating is always going to be higher than baseDodge
 				chancetoDodge = chancetoDodge > 100 ? 99 : chancetoDodge;

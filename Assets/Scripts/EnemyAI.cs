@@ -433,7 +433,7 @@ public class EnemyAI : FauxGravityBody {
 						isSkilling = true;
 						// The cooldown starts at cast time, not when the animation ends.
 						StartCoroutine(_skillCooldownHandler(j, skill_list[j].skillCD));			
-						GameObject skillFX = Instantiate(skillFXPrefab, go_Animation.transform.position, go_Animation.transform.rotation) as GameObject;
+						GameObject skillFX = Instantiate(skillFXPrefab, go_Animation.transform.position, go_Animation.transform.rotation);
 						skillFX.transform.parent = go_Animation.transform;
 						go_Animation.GetComponent<Animation>().Stop();
 						StartCoroutine(_playSkillAnim(j, skill_damage[j]));
@@ -469,7 +469,7 @@ public class EnemyAI : FauxGravityBody {
 		if (playerTarget == null)
 			return;
 		// The basic attack sends {dodgeRate, base_damage} as its hit and damage pair.
-		int dodgeRate = (int)((float)baseDex*0.5f);
+		int dodgeRate = (int)(baseDex*0.5f);
 		Messenger.Broadcast<EnemyDamageVO> (SevenConstants.eventPlayerTakeDmg,
 		                                    new EnemyDamageVO(playerTarget.transform.root.gameObject,
 		                                                  new int[] {dodgeRate, base_damage}));
@@ -550,7 +550,7 @@ public class EnemyAI : FauxGravityBody {
 				// Example: hit 2 and baseDex 5 give baseDodge 2, so dodge is 100 and is then
 				// clamped to 99. With baseDex below 3, baseDodge is 0 and the float division
 				// yields infinity or NaN before the int cast.
-				int dodge = (int) (((float)attackData[0]/(float)this.baseDodge)*100);
+				int dodge = (int) (((float)attackData[0]/this.baseDodge)*100);
 				dodge = dodge > 100 ? 99 : dodge;
 				Dictionary <float, int> d_dodge = new Dictionary<float,int> ();
 				// Both weights are kept at 1 or more so the shuffle bag always has entries to draw
@@ -562,7 +562,7 @@ public class EnemyAI : FauxGravityBody {
 					// Defense takes a flat fraction off and rounds up, so any hit of at least 1
 					// still deals at least 1. Example: 10 damage with baseDef 0.05 becomes
 					// ceil(9.5) = 10.
-					float temp = Mathf.CeilToInt ((float)attackData [1] - this.baseDef * (float)attackData [1]);
+					float temp = Mathf.CeilToInt (attackData [1] - this.baseDef * attackData [1]);
 					int tmpCrit = attackData [2];
 
 					d_dodge = new Dictionary<float,int> ();

@@ -450,7 +450,7 @@ public class EnemyBossAI : FauxGravityBody {
 							isSkillInCooldown[i] = true;
 							isSkilling = true;
 							StartCoroutine(_skillCooldownHandler(i, skill_list[i].skillCD));
-							GameObject skillGO_Effect = Instantiate(skillFXPrefab, go_Character.transform.position,                              go_Character.transform.rotation) as GameObject; 
+							GameObject skillGO_Effect = Instantiate(skillFXPrefab, go_Character.transform.position,                              go_Character.transform.rotation); 
 							skillGO_Effect.transform.parent = go_Character.transform;
 							go_Animation.GetComponent<Animation>().Stop();
 							// Index 1 is the teleport skill and has its own sequence. Every other
@@ -912,7 +912,7 @@ public class EnemyBossAI : FauxGravityBody {
 			}
 		}
 		
-		GameObject teleportGO =        Instantiate(teleportParticlePrefab,go_Character.transform.position,go_Character.transform.rotation) as GameObject;
+		GameObject teleportGO =        Instantiate(teleportParticlePrefab,go_Character.transform.position,go_Character.transform.rotation);
 		// The effect is parented outside the boss so it stays in place after the boss moves.
 		teleportGO.transform.parent = deathPrefabTarget.transform;
 		canAttack = false;
@@ -926,7 +926,7 @@ public class EnemyBossAI : FauxGravityBody {
 		// The model is hidden between the two teleport effects, so the jump itself is never seen.
 		go_Animation.SetActive(false);
 		yield return new WaitForSeconds(0.4f);
-		GameObject teleportGO =        Instantiate(teleportParticlePrefab,teleport_to.transform.position,teleport_to.transform.rotation) as GameObject;
+		GameObject teleportGO =        Instantiate(teleportParticlePrefab,teleport_to.transform.position,teleport_to.transform.rotation);
 		teleportGO.transform.parent = deathPrefabTarget.transform;
 		gameObject.transform.position = teleport_to.transform.position;
 		gameObject.transform.rotation = teleport_to.transform.rotation;
@@ -944,7 +944,7 @@ public class EnemyBossAI : FauxGravityBody {
 		// The wait is the turn time plus a small margin, so the facing has settled before the
 		// skill plays.
 		yield return new WaitForSeconds(rotationSpeed+0.05f);
-		GameObject skillGO_Effect =        Instantiate(skillFXPrefab,go_Character.transform.position,go_Character.transform.rotation) as GameObject; 
+		GameObject skillGO_Effect =        Instantiate(skillFXPrefab,go_Character.transform.position,go_Character.transform.rotation); 
 		skillGO_Effect.transform.parent = go_Character.transform;
 		go_Animation.GetComponent<Animation>().Stop();
 		StartCoroutine("SKSkill2Sequence");

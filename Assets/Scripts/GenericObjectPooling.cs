@@ -27,7 +27,7 @@ public class GenericObjectPooling : MonoBehaviour {
 		foreach (GameObject copy in copies)
 			if (!copy.activeSelf)
 				return copy;
-		GameObject newCopy = Instantiate(prefab) as GameObject;
+		GameObject newCopy = Instantiate(prefab);
 		newCopy.SetActive(false);
 		newCopy.transform.parent = transform;
 		copies.Add(newCopy);

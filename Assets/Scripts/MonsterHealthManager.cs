@@ -69,11 +69,11 @@ public class MonsterHealthManager : MonoBehaviour
 		if(isInRangeForDamage || atkType.Equals("atktypeparticle"))
 		{
 			// this will be applied to all monsters at the moment, but may be capped.
-			stats.baseDodge = (int)((float)stats.baseDex*.45f);
+			stats.baseDodge = (int)(stats.baseDex*.45f);
 			if(HitPoints > 0)
 			{
 				// dodging
-				int chancetoDodge = (int)((float)dataInt[0]/(float)stats.baseDodge*100f);
+				int chancetoDodge = (int)((float)dataInt[0]/stats.baseDodge*100f);
 
 				// this may never happen because the hit rating is always going to be higher than baseDodge
 				chancetoDodge = chancetoDodge > 100 ? 99 : chancetoDodge;

@@ -210,7 +210,7 @@ public class WarriorScript : FauxGravityBody
 	/// </summary>
 	public virtual void  ApplyDamage ( EnemyDamageVO damageVO  ){
 		if (damageVO.target == this.transform.root.gameObject) {
-			int chanceToDodge = (int)((float)damageVO.damageData[0] / (float)this.dodge * 100f)	;
+			int chanceToDodge = (int)((float)damageVO.damageData[0] / this.dodge * 100f)	;
 			chanceToDodge = chanceToDodge > 100 ? 99 : chanceToDodge	;
 			Dictionary<float, int> weights = new Dictionary<float, int>()	;
 			weights[1f] = 100 - chanceToDodge <= 0 ? 1 : 100 - chanceToDodge	;
