@@ -24,8 +24,8 @@ public class AIRangeScript : MonoBehaviour
 	public virtual IEnumerator  OnTriggerExit ( Collider trigger  ){
 		if (trigger.gameObject.tag == "Player") {
 			if (this.hasDetected) {
-				// Keeps tracking for 2 seconds after the player leaves the range before giving up.
-				yield return StartCoroutine(this.script.undetectTarget(2f))	;
+				// Keeps tracking for trackingTime seconds after the player leaves the range before giving up.
+				yield return StartCoroutine(this.script.undetectTarget(this.script.trackingTime))	;
 				this.hasDetected = false	;
 				this.script.instantDetect(false)	;
 			}
