@@ -233,14 +233,14 @@ public class BasicEnemy : FauxGravityBody
         // Does nothing unless the target, the spawn point and the prefab are all set.
         if(playerTarget != null && rangedTarget != null && rangedParticlePrefab != null)
         {
-		    GameObject p_hs = Instantiate(	rangedParticlePrefab, 
+		    GameObject projectile = Instantiate(	rangedParticlePrefab, 
 												    rangedTarget.transform.position, 
 												    rangedTarget.transform.rotation);  
-		    FauxGravityBody fgc = p_hs.GetComponent<FauxGravityBody>();
+		    FauxGravityBody fgc = projectile.GetComponent<FauxGravityBody>();
 		    // The projectile follows the same gravity source as this enemy.
 		    fgc.m_Attractor = m_Attractor;
 	
-		    ParticleBaseController pbc = p_hs.GetComponent<ParticleBaseController>();
+		    ParticleBaseController pbc = projectile.GetComponent<ParticleBaseController>();
 		    pbc.damage = base_damage;
 		    pbc.hit_rating = 1;
 		    pbc.crit_rating = (int)baseCrit;
@@ -254,13 +254,13 @@ public class BasicEnemy : FauxGravityBody
 		// Collects the ids of every quest whose monster_id matches this one; these are broadcast
 		// when the enemy dies.
 		npc_quest_list = new List<int>();
-		QuestVO tQ;
+		QuestVO quest;
 		for(int i = 0; i < questCon.quest_list.Count; i++)
 		{
-			tQ = questCon.quest_list[i];
-			if(tQ.monster_id == monster_id)
+			quest = questCon.quest_list[i];
+			if(quest.monster_id == monster_id)
 			{
-				npc_quest_list.Add(tQ.id);
+				npc_quest_list.Add(quest.id);
 			}
 		}
 	}
@@ -442,10 +442,10 @@ public class BasicEnemy : FauxGravityBody
     IEnumerator _destroyMe()
     {
         yield return new WaitForSeconds(0f);
-        GameObject go1 = NGUITools.AddChild(deathPrefabTarget, deathPrefab);
-        go1.SetActive(true);
-        go1.transform.position = transform.position;
-        go1.transform.rotation = transform.rotation;
+        GameObject deathFX = NGUITools.AddChild(deathPrefabTarget, deathPrefab);
+        deathFX.SetActive(true);
+        deathFX.transform.position = transform.position;
+        deathFX.transform.rotation = transform.rotation;
 		Destroy(gameObject);
     }
 	

@@ -196,8 +196,8 @@ public class EnemyAI : FauxGravityBody {
 		assignSkills ();
 		// Half of the enemies start facing left. The near-instant 0.01s rotation flips the model
 		// by 180 degrees.
-		int ru = UnityEngine.Random.Range (0, 2);
-		if (ru == 1) {
+		int direction = UnityEngine.Random.Range (0, 2);
+		if (direction == 1) {
 			currDir = "left";
 			isRotating = true;
 			StartCoroutine (Rotation (go_Animation.transform, new Vector3 (0, 180, 0), 0.01f));
@@ -266,11 +266,11 @@ public class EnemyAI : FauxGravityBody {
 		go_HUDText = NGUITools.AddChild(HudRootCon.go, hudTextPrefab);
 		go_HUDTextDamage = NGUITools.AddChild(HudRootCon.go, hudTextDamagePrefab);
 
-		UIFollowTarget thfg = go_HUDText.GetComponentInChildren<UIFollowTarget>();
-		UIFollowTarget thdg = go_HUDTextDamage.GetComponentInChildren<UIFollowTarget>();
+		UIFollowTarget hudFollow = go_HUDText.GetComponentInChildren<UIFollowTarget>();
+		UIFollowTarget hudDamageFollow = go_HUDTextDamage.GetComponentInChildren<UIFollowTarget>();
 		
-		thfg.target = htTarget;
-		thdg.target = htTarget;
+		hudFollow.target = htTarget;
+		hudDamageFollow.target = htTarget;
 		
 		hudtext = go_HUDText.GetComponentInChildren<HUDText> ();
 		hudtextdamage = go_HUDTextDamage.GetComponentInChildren<HUDText> ();
@@ -552,23 +552,23 @@ public class EnemyAI : FauxGravityBody {
 				// yields infinity or NaN before the int cast.
 				int dodge = (int) (((float)attackData[0]/this.baseDodge)*100);
 				dodge = dodge > 100 ? 99 : dodge;
-				Dictionary <float, int> d_dodge = new Dictionary<float,int> ();
+				Dictionary <float, int> weight_table = new Dictionary<float,int> ();
 				// Both weights are kept at 1 or more so the shuffle bag always has entries to draw
 				// from. Drawing 2 means the hit lands, and 1 means a miss.
-				d_dodge [1] = 100-dodge <= 0 ? 1 : 100-dodge;
-				d_dodge [2] = 100-dodge <= 0 ? 99 : dodge;
-				thebag = urand.ShuffleBag (d_dodge);
+				weight_table [1] = 100-dodge <= 0 ? 1 : 100-dodge;
+				weight_table [2] = 100-dodge <= 0 ? 99 : dodge;
+				thebag = urand.ShuffleBag (weight_table);
 				if(thebag.Next () == 2) {
 					// Defense takes a flat fraction off and rounds up, so any hit of at least 1
 					// still deals at least 1. Example: 10 damage with baseDef 0.05 becomes
 					// ceil(9.5) = 10.
-					float temp = Mathf.CeilToInt (attackData [1] - this.baseDef * attackData [1]);
-					int tmpCrit = attackData [2];
+					float damageToTake = Mathf.CeilToInt (attackData [1] - this.baseDef * attackData [1]);
+					int critRoll = attackData [2];
 
-					d_dodge = new Dictionary<float,int> ();
-					d_dodge [1] = tmpCrit;
-					d_dodge [2] = (100 - tmpCrit) <= 0 ? 1 : 100 - tmpCrit;
-					thebag = urand.ShuffleBag (d_dodge);
+					weight_table = new Dictionary<float,int> ();
+					weight_table [1] = critRoll;
+					weight_table [2] = (100 - critRoll) <= 0 ? 1 : 100 - critRoll;
+					thebag = urand.ShuffleBag (weight_table);
 
 					//check for guard breaker attack type first
 					if (isShieldUp && atkType.Equals ("atktypeguardbreak")) {
@@ -589,7 +589,7 @@ public class EnemyAI : FauxGravityBody {
 					if(isShieldUp) {
 						// A raised shield turns any landed hit into 1 damage. A crit then makes it
 						// 1.5.
-						temp = 1;
+						damageToTake = 1;
 						if (GameManager.instance != null && GameManager.instance.isTutorialLevel) {
 							if (monsterDeathEvent == null) {
 								monsterDeathEvent = GetComponent<TutorialMonsterKillEvent> ();
@@ -602,12 +602,12 @@ public class EnemyAI : FauxGravityBody {
 					// The crit bag is drawn after the shield checks, so crits and knockback still
 					// happen against a shield.
 					if(thebag.Next () == 1) {
-						temp*= 1.5f;
+						damageToTake*= 1.5f;
 						if(isShieldUp) {
-							hudtextdamage.Add (temp.ToString (), Color.gray, 0.0f);
+							hudtextdamage.Add (damageToTake.ToString (), Color.gray, 0.0f);
 						}
 						else {
-							hudtextdamage.Add (temp.ToString (), Color.red, 0.0f);
+							hudtextdamage.Add (damageToTake.ToString (), Color.red, 0.0f);
 						}
 						if (canBeKnockedBack) {
 							//knock back effect
@@ -622,10 +622,10 @@ public class EnemyAI : FauxGravityBody {
 						PlayerManager.use.mCamera.doShake (0.12f);
 					} else {
 						if(isShieldUp) {
-							hudtextdamage.Add (temp, Color.gray, 0.0f);
+							hudtextdamage.Add (damageToTake, Color.gray, 0.0f);
 						}
 						else {
-							hudtextdamage.Add (temp, Color.white, 0.0f);
+							hudtextdamage.Add (damageToTake, Color.white, 0.0f);
 						}
 					}
 					
@@ -636,7 +636,7 @@ public class EnemyAI : FauxGravityBody {
 						playerTarget = (GameObject)ds [3];
 					}
 					
-					OnApplyDamageToHitPoints (temp);
+					OnApplyDamageToHitPoints (damageToTake);
 				}
 
 				else {
@@ -670,11 +670,11 @@ public class EnemyAI : FauxGravityBody {
 		// runs whether or not anything drops.
 		if (treasureDropChance> 0 && quantity >0) {
 			
-			Dictionary <float, int> d = new Dictionary<float,int>();
-			d [1] = treasureDropChance;
-			d [2] = 100 - treasureDropChance;
+			Dictionary <float, int> weight_table = new Dictionary<float,int>();
+			weight_table [1] = treasureDropChance;
+			weight_table [2] = 100 - treasureDropChance;
 			
-			thebag = urand.ShuffleBag (d);
+			thebag = urand.ShuffleBag (weight_table);
 			
 			if (thebag.Next () == 1) {
 				GameObject go_treasureDrop = NGUITools.AddChild (TreasureAnimCon.go, DropItem_Prefab);
@@ -711,14 +711,14 @@ public class EnemyAI : FauxGravityBody {
 	/// Rarity weights run 25/25/20/15/15 for rarities 1 to 5. Rarity 1 returns the item unchanged.
 	/// </summary>
 	Equipment onGetRarityStats(Equipment equipment) {
-		Dictionary <float, int> d3 = new Dictionary<float,int>();
-		d3 [1] = 25;
-		d3 [2] = 25;
-		d3 [3] = 20;
-		d3 [4] = 15;
-		d3 [5] = 15;
+		Dictionary <float, int> weight_table = new Dictionary<float,int>();
+		weight_table [1] = 25;
+		weight_table [2] = 25;
+		weight_table [3] = 20;
+		weight_table [4] = 15;
+		weight_table [5] = 15;
 		
-		thebag = urand.ShuffleBag (d3);
+		thebag = urand.ShuffleBag (weight_table);
 		
 		int randomItemRarity = (int)thebag.Next();	
 		equipment.rarity = randomItemRarity;
@@ -785,15 +785,15 @@ public class EnemyAI : FauxGravityBody {
 	}
 	
 	Equipment onGenerateRandomBonusStat(Equipment equipment, int max_bonus_stat, int max_bonus_def_stat,int max_bonus_attribute) {
-		Dictionary <float, int> d2 = new Dictionary<float,int>();
+		Dictionary <float, int> weight_table = new Dictionary<float,int>();
 		int bonus_stats = 0;
 		if(equipment.equipment_type == 1005) {
 			for(int i=0; i<equipment.bonus_stats.Length; i++) {
 				if(bonus_stats < max_bonus_stat) {
 					// Each slot has a 90 percent chance of a bonus until the cap is reached.
-					d2[1] = 90;
-					d2[2] = 10;
-					thebag = urand.ShuffleBag(d2);
+					weight_table[1] = 90;
+					weight_table[2] = 10;
+					thebag = urand.ShuffleBag(weight_table);
 					if(thebag.Next() == 1) {
 						// Random.Range with ints excludes the maximum, so rolled values run from 1
 						// to max_bonus_attribute - 1.
@@ -806,9 +806,9 @@ public class EnemyAI : FauxGravityBody {
 		else {
 			for(int i=0; i<equipment.defense_bonus_attributes.Length; i++) {
 				if(bonus_stats < max_bonus_def_stat) {
-					d2[1] = 90;
-					d2[2] = 10;
-					thebag = urand.ShuffleBag(d2);
+					weight_table[1] = 90;
+					weight_table[2] = 10;
+					thebag = urand.ShuffleBag(weight_table);
 					if(thebag.Next() == 1) {
 						equipment.defense_bonus_attributes[i] = UnityEngine.Random.Range(1, max_bonus_attribute);
 						bonus_stats++;

@@ -281,11 +281,11 @@ public class EnemyBossAI : FauxGravityBody {
 		hudTextContainer = NGUITools.AddChild (HudRootCon.go , hudTextPrefab);
 		hudTextDamageContainer = NGUITools.AddChild (HudRootCon.go , hudTextDamagePrefab);
 		
-		UIFollowTarget uhud = hudTextContainer.GetComponentInChildren<UIFollowTarget>();
-		UIFollowTarget uhuddmg = hudTextDamageContainer.GetComponentInChildren<UIFollowTarget>();
+		UIFollowTarget hudFollow = hudTextContainer.GetComponentInChildren<UIFollowTarget>();
+		UIFollowTarget hudDamageFollow = hudTextDamageContainer.GetComponentInChildren<UIFollowTarget>();
 		
-		uhud.target = htTarget;
-		uhuddmg.target = htTarget;
+		hudFollow.target = htTarget;
+		hudDamageFollow.target = htTarget;
 		
 		hudtext = hudTextContainer.GetComponentInChildren<HUDText>();
 		hudtextdamage = hudTextDamageContainer.GetComponentInChildren<HUDText>();
@@ -347,8 +347,8 @@ public class EnemyBossAI : FauxGravityBody {
 		}
 		
 		if(moveToTarget && playerTarget!=null && !canAttack && !isRotating && !isSkilling && !isDead){	
-			Transform lastTransform;
-			lastTransform = go_Character.transform;
+			Transform characterTransform;
+			characterTransform = go_Character.transform;
 			
 			// Force is added only below max speed, so speed is capped softly and not set directly.
 			if(mRigidbody.velocity.magnitude < f_MaxSpeed){
@@ -362,14 +362,14 @@ public class EnemyBossAI : FauxGravityBody {
 						if(!currDir.Equals("right")){
 							currDir="right";
 							isRotating=true;
-							StartCoroutine(Rotation(lastTransform, new Vector3(0,180,0),rotationSpeed));
+							StartCoroutine(Rotation(characterTransform, new Vector3(0,180,0),rotationSpeed));
 						}							
 					}else{
 						force_direction = -f_Force;
 						if(!currDir.Equals("left")){
 							currDir="left";
 							isRotating=true;
-							StartCoroutine(Rotation(lastTransform, new Vector3(0,180,0),rotationSpeed));
+							StartCoroutine(Rotation(characterTransform, new Vector3(0,180,0),rotationSpeed));
 						}						
 					}
 				
@@ -379,14 +379,14 @@ public class EnemyBossAI : FauxGravityBody {
 						if(!currDir.Equals("left")){
 							currDir="left";
 							isRotating=true;
-							StartCoroutine(Rotation(lastTransform, new Vector3(0,180,0),rotationSpeed));
+							StartCoroutine(Rotation(characterTransform, new Vector3(0,180,0),rotationSpeed));
 						}					
 					}else{
 						force_direction = f_Force;
 						if(!currDir.Equals("right")){
 							currDir="right";		
 							isRotating=true;
-							StartCoroutine(Rotation(lastTransform, new Vector3(0,180,0),rotationSpeed));
+							StartCoroutine(Rotation(characterTransform, new Vector3(0,180,0),rotationSpeed));
 						}					
 					}					
 				
@@ -568,8 +568,8 @@ public class EnemyBossAI : FauxGravityBody {
 		if (isChangingState) {
 			return;
 		}
-        ArrayList rVal = damageVO.damageData;
-		bool isBroadcast=(bool)rVal[2];
+        ArrayList damageData = damageVO.damageData;
+		bool isBroadcast=(bool)damageData[2];
 		// A broadcast hit reaches every listener, and a targeted hit is accepted only when its
 		// target is this object.
 		if(!isBroadcast){
@@ -577,8 +577,8 @@ public class EnemyBossAI : FauxGravityBody {
 				return;
 			}
 		}
-        int[]       hitValues = (int[])rVal[0];
-        string      atkType = (string)rVal[1];
+        int[]       hitValues = (int[])damageData[0];
+        string      atkType = (string)damageData[1];
 		// Melee damage needs isHit to be set, while particle attacks land without it.
 		if ( isHit || atkType.Equals("atktypeparticle") ) {
 		   	if ( hitpoints > 0 ) {
@@ -649,7 +649,7 @@ public class EnemyBossAI : FauxGravityBody {
 					// aggro.
 					if (!moveToTarget && playerTarget == null) {
 						moveToTarget = true;
-						playerTarget = (GameObject) rVal [3];
+						playerTarget = (GameObject) damageData [3];
 					}
 					OnApplyDamageToHitPoints ( damageToTake );
 				} else {

@@ -77,10 +77,10 @@ public class PlayerGravityBodyJS : FauxGravityBody
 		}
 		if (!( this.GetComponent<Rigidbody>().velocity.magnitude >= this.m_MaxSpeed)) {
 			float Nforce ;
-			Transform charT_Trans ;
+			Transform charTransform ;
 			float Nx ;
 			Nforce = 0	;
-			charT_Trans = MoveObject.use.mainChar.transform	;
+			charTransform = MoveObject.use.mainChar.transform	;
 			// Exactly zero on the pad means no input and the idle branch.
 			if (!( this.moveTouchPad.position.x == 0)) {
 				if (!( this.moveTouchPad.position.x >= 0)) {
@@ -89,14 +89,14 @@ public class PlayerGravityBodyJS : FauxGravityBody
 					Nforce = this.moveTouchPad.position.x + -0.5f	;
 					if (!( this.currDir.Equals("left"))) {
 						this.currDir = "left"	;
-						StartCoroutine(MoveObject.use.Rotation(charT_Trans, new Vector3(0f, 180f, 0f), 0.05f))	;
+						StartCoroutine(MoveObject.use.Rotation(charTransform, new Vector3(0f, 180f, 0f), 0.05f))	;
 					}
 				}
 				else {
 					Nforce = this.moveTouchPad.position.x + 0.5f	;
 					if (!( this.currDir.Equals("right"))) {
 						this.currDir = "right"	;
-						StartCoroutine(MoveObject.use.Rotation(charT_Trans, new Vector3(0f, 180f, 0f), 0.05f))	;
+						StartCoroutine(MoveObject.use.Rotation(charTransform, new Vector3(0f, 180f, 0f), 0.05f))	;
 					}
 				}
 				// Normalises force for the animation choice; with defaults, x = 0.3 gives 0.8

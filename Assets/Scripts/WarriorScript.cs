@@ -106,10 +106,10 @@ public class WarriorScript : FauxGravityBody
 		}
 		if (!( this.GetComponent<Rigidbody>().velocity.magnitude >= this.m_MaxSpeed)) {
 			float Nforce ;
-			Transform charT_Trans ;
+			Transform charTransform ;
 			float Nx ;
 			Nforce = 0	;
-			charT_Trans = MoveObject.use.mainChar.transform	;
+			charTransform = MoveObject.use.mainChar.transform	;
 			// Zero input takes the idle branch and adds no force.
 			if (!( this.moveTouchPad.position.x == 0)) {
 				if (!( this.moveTouchPad.position.x >= 0)) {
@@ -118,7 +118,7 @@ public class WarriorScript : FauxGravityBody
 					if (!( this.currDir.Equals("left"))) {
 						this.currDir = "left"	;
 						PlayerManager.use.playerFaceDirection = 1	;
-						StartCoroutine(MoveObject.use.Rotation(charT_Trans, new Vector3(0f, 180f, 0f), 0.05f))	;
+						StartCoroutine(MoveObject.use.Rotation(charTransform, new Vector3(0f, 180f, 0f), 0.05f))	;
 					}
 				}
 				else {
@@ -126,7 +126,7 @@ public class WarriorScript : FauxGravityBody
 					if (!( this.currDir.Equals("right"))) {
 						this.currDir = "right"	;
 						PlayerManager.use.playerFaceDirection = 0	;
-						StartCoroutine(MoveObject.use.Rotation(charT_Trans, new Vector3(0f, 180f, 0f), 0.05f))	;
+						StartCoroutine(MoveObject.use.Rotation(charTransform, new Vector3(0f, 180f, 0f), 0.05f))	;
 					}
 				}
 				// With defaults Nx = Nforce times 8 over 6.5; Nforce above 0.65 in size plays run.
