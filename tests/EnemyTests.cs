@@ -165,7 +165,6 @@ public class EnemyTests
 		return NGUITools.AddChild(fx, p);
 	}
 
-	// Job 4
 	[Fact]
 	public void BasicEnemyChasesHitsTakesRolledDamageAndDies()
 	{
@@ -202,7 +201,6 @@ public class EnemyTests
 		Assert.Equal(0, HudRootCon.go.transform.childCount);
 	}
 
-	// Job 5
 	[Fact]
 	public void EnemyAIThinksAggroesChasesAndDiesThroughItsDeathSequence()
 	{
@@ -249,7 +247,6 @@ public class EnemyTests
 		Assert.Equal(0, HudRootCon.go.transform.childCount);
 	}
 
-	// Job 6
 	[Fact]
 	public void BossTeleportsAtItsThresholdChainsIntoSkillTwoAndDies()
 	{
@@ -284,7 +281,6 @@ public class EnemyTests
 		Assert.Equal(0, HudRootCon.go.transform.childCount);
 	}
 
-	// Job 7
 	[Fact]
 	public void HealerPulsesItsTriggerAndHealsTheEnemiesItTouches()
 	{
@@ -306,7 +302,6 @@ public class EnemyTests
 		Assert.False(h.healAOETrigger.activeSelf);
 	}
 
-	// Job 8
 	[Fact]
 	public void EnemyInBoundsForTwoSecondsGoesToTheResetPointUnlessItLeaves()
 	{
@@ -330,7 +325,6 @@ public class EnemyTests
 		Assert.True(e.transform.position == gm.enemyResetPosition.position);
 	}
 
-	// Job 9
 	[Fact]
 	public void SandWormRunsItsPhasesAndItsDeathEndsTheGame()
 	{
@@ -412,7 +406,6 @@ public class EnemyTests
 		Assert.Equal(0, HudRootCon.go.transform.childCount);
 	}
 
-	// Job 10
 	[Fact]
 	public void ObstaclePlaysItsHitAnimationAndBreaksOnItsLastHit()
 	{
@@ -441,7 +434,6 @@ public class EnemyTests
 		Assert.True(o == null);
 	}
 
-	// Job 11
 	[Fact]
 	public void DroppedItemPopsOutAndIsGoneAfterThirtySeconds()
 	{
@@ -456,7 +448,6 @@ public class EnemyTests
 		Assert.True(item == null);
 	}
 
-	// Job 26
 	[Fact]
 	public void FsmOpenerSendsOpenLidOnStart()
 	{
@@ -468,7 +459,6 @@ public class EnemyTests
 		Assert.Equal(new[] { "Open Lid" }, fsm.Fsm.events);
 	}
 
-	// Job 27
 	[Fact]
 	public void ParticleWithAutoDestroyIsDestroyedAfterItsLifetime()
 	{
@@ -482,7 +472,6 @@ public class EnemyTests
 		Assert.True(p == null);
 	}
 
-	// Job 28
 	[Theory]
 	[InlineData(typeof(EnemyAI), 5)]
 	[InlineData(typeof(BasicEnemy), 1)]

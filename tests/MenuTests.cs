@@ -79,7 +79,7 @@ public class MenuTests : IDisposable
 	static int Orbs(PlayerData d) => d.attackOrb + d.defenseOrb + d.healthOrb;
 
 	[Fact]
-	public void Job15_XmlContainers_SaveLoadAndReadText()
+	public void XmlContainers_SaveLoadAndReadText()
 	{
 		string file = Path.Combine(Fresh(), "data.xml");
 		Assert.Null(EquipmentContainer.Load(file));
@@ -106,7 +106,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void Job16_GuiScript_SavesEncryptedFileAndReadsItBack()
+	public void GuiScript_SavesEncryptedFileAndReadsItBack()
 	{
 		string dir = Fresh();
 		var gui = Add<GUIscript>("gui");
@@ -126,7 +126,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void Job17_JsonRoundTrip_PrintsFiveSwords()
+	public void JsonRoundTrip_PrintsFiveSwords()
 	{
 		Fresh();
 		Add<TestJsonNetScript>("json");
@@ -139,7 +139,7 @@ public class MenuTests : IDisposable
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
-	public void Job18_RewardedAds_GrantEachRewardThroughUnityAdsOrAdColony(bool unityReady)
+	public void RewardedAds_GrantEachRewardThroughUnityAdsOrAdColony(bool unityReady)
 	{
 		Fresh();
 		var ads = Ads();
@@ -163,7 +163,7 @@ public class MenuTests : IDisposable
 	[InlineData(true, false, ShowResult.Skipped)]
 	[InlineData(true, false, ShowResult.Failed)]
 	[InlineData(false, true, ShowResult.Finished)]
-	public void Job18_RewardedAds_NoAdOrUnfinishedAdGrantsNothing(bool unityReady, bool colonyReady, ShowResult result)
+	public void RewardedAds_NoAdOrUnfinishedAdGrantsNothing(bool unityReady, bool colonyReady, ShowResult result)
 	{
 		Fresh();
 		var ads = Ads();
@@ -180,7 +180,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void Job19_PayMenu_SendsTypedProductAndShowsUnpaidAnswer()
+	public void PayMenu_SendsTypedProductAndShowsUnpaidAnswer()
 	{
 		Fresh();
 		var pay = Add<Pay>("pay");
@@ -192,7 +192,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void Job20_Dialog_ShowsHidesAndKeepsOneInstance()
+	public void Dialog_ShowsHidesAndKeepsOneInstance()
 	{
 		Fresh();
 		var dialog = Add<DialogManager>("dialog");
@@ -207,7 +207,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void Job21_EquipmentWindow_ShowsEquippedItemsTintedByRarity()
+	public void EquipmentWindow_ShowsEquippedItemsTintedByRarity()
 	{
 		Fresh();
 		var items = Add<PlayerManager>("PlayerManager").mSevenPlayer.playerItems;
@@ -237,7 +237,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void Job22_Settings_ChangesAreSavedAndAudioMutesAtOnce()
+	public void Settings_ChangesAreSavedAndAudioMutesAtOnce()
 	{
 		Fresh();
 		var gsm = Settings();
@@ -255,7 +255,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void Job23_LevelDebugger_StepsWithinOneToTenAndSetsStats()
+	public void LevelDebugger_StepsWithinOneToTenAndSetsStats()
 	{
 		Fresh();
 		var pm = Add<PlayerManager>("PlayerManager");
@@ -280,7 +280,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void Job24_TalentButton_SelectsItsSlot()
+	public void TalentButton_SelectsItsSlot()
 	{
 		Fresh();
 		var tree = Add<UISkillTreeManager>("skillTree");
@@ -291,7 +291,7 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void Job25_Upgrades_SpendOrbsFillBarsReachMaxAndAreSaved()
+	public void Upgrades_SpendOrbsFillBarsReachMaxAndAreSaved()
 	{
 		Fresh();
 		var data = Menu();

@@ -57,7 +57,7 @@ public class WarriorTests
 		Messenger.Broadcast(SevenConstants.eventPlayerTakeDmg, new EnemyDamageVO(w.gameObject, new[] { hit, damage }));
 
 	[Fact]
-	public void Job1_FauxGravity_PullsInTurnsUprightAndSetsDrag()
+	public void FauxGravity_PullsInTurnsUprightAndSetsDrag()
 	{
 		Host.Clear();
 		var planet = Add<FauxGravityAttractor>("planet");
@@ -75,7 +75,7 @@ public class WarriorTests
 	}
 
 	[Fact]
-	public void Job2_TouchPads_MoveTurnAndJumpTheWarrior()
+	public void TouchPads_MoveTurnAndJumpTheWarrior()
 	{
 		var w = Warrior();
 		var anim = MoveObject.use.mainChar.GetComponent<Animation>();
@@ -100,7 +100,7 @@ public class WarriorTests
 	[Theory]
 	[InlineData(typeof(WarriorScript))]
 	[InlineData(typeof(PlayerGravityBodyJS))]
-	public void Rule_AttackPad_HeldGivesOneAttackPerTouch(System.Type type)
+	public void AttackPad_HeldGivesOneAttackPerTouch(System.Type type)
 	{
 		dynamic w = Player(type);
 		w.attackTouchPad.fingerDown = true;
@@ -118,7 +118,7 @@ public class WarriorTests
 	[Theory]
 	[InlineData(typeof(WarriorScript))]
 	[InlineData(typeof(PlayerGravityBodyJS))]
-	public void Rule_GroundContact_GivesGroundDragToThePlayer(System.Type type)
+	public void GroundContact_GivesGroundDragToThePlayer(System.Type type)
 	{
 		var w = Player(type);
 		w.m_Attractor = Add<FauxGravityAttractor>("planet");
@@ -128,7 +128,7 @@ public class WarriorTests
 	}
 
 	[Fact]
-	public void Job3_PrototypeEnemy_ChasesAttacksAndGivesUp()
+	public void PrototypeEnemy_ChasesAttacksAndGivesUp()
 	{
 		var player = Warrior().GetComponent<Rigidbody>();
 		player.transform.position = new Vector3(-10, 0, 0);
@@ -165,7 +165,7 @@ public class WarriorTests
 	}
 
 	[Fact]
-	public void Job12_WarriorHitBox_AttacksEnemyAndLeavingCancels()
+	public void WarriorHitBox_AttacksEnemyAndLeavingCancels()
 	{
 		var w = Warrior();
 		var box = Add<WarriorHitBoxScript>("attackHitBox", w.transform);
@@ -189,7 +189,7 @@ public class WarriorTests
 	}
 
 	[Fact]
-	public void Job13_EnemyHitsCostHitPointsAndExpAdds()
+	public void EnemyHitsCostHitPointsAndExpAdds()
 	{
 		var w = Warrior();
 		var e = Enemy();
@@ -208,7 +208,7 @@ public class WarriorTests
 	[Theory]
 	[InlineData(1000, 1)]
 	[InlineData(1, 50)]
-	public void Rule_Dodge_WeighsHitRatingWithAtLeastOneMissIn100(int hit, int misses)
+	public void Dodge_WeighsHitRatingWithAtLeastOneMissIn100(int hit, int misses)
 	{
 		var w = Warrior();
 		var seeds = new Dictionary<int, int>();
@@ -229,7 +229,7 @@ public class WarriorTests
 	}
 
 	[Fact]
-	public void Rule_OrbHeal_IsCappedAtMaximum()
+	public void OrbHeal_IsCappedAtMaximum()
 	{
 		var w = Warrior();
 		w.hitpoints = 40;
@@ -240,7 +240,7 @@ public class WarriorTests
 	}
 
 	[Fact]
-	public void Job14_WarpPortal_SetsAreaAndPortalFlag()
+	public void WarpPortal_SetsAreaAndPortalFlag()
 	{
 		var w = Warrior();
 		var col = MoveObject.use.mainChar.AddComponent<BoxCollider>();
